@@ -34,6 +34,7 @@ namespace QuanoVia
 		/// </summary>
 		private void InitializeComponent()
 		{
+			System.Configuration.AppSettingsReader configurationAppSettings = new System.Configuration.AppSettingsReader();
 			this.sqlSelectCommand1 = new System.Data.SqlClient.SqlCommand();
 			this.sqlInsertCommand1 = new System.Data.SqlClient.SqlCommand();
 			this.sqlUpdateCommand1 = new System.Data.SqlClient.SqlCommand();
@@ -112,8 +113,7 @@ namespace QuanoVia
 			// 
 			// sqlConnection1
 			// 
-			this.sqlConnection1.ConnectionString = "workstation id=SERVER;packet size=4096;user id=dbuser;data source=SERVER;persist" +
-				" security info=True;initial catalog=DTDB;password=YOUR_PASSWORD";
+			this.sqlConnection1.ConnectionString = ((string)(configurationAppSettings.GetValue("sqlConnection1.ConnectionString", typeof(string))));
 			// 
 			// sqlDataAdapter1
 			// 

@@ -1,0 +1,1 @@
+<%@ WebService Language="c#" Codebehind="Service1.cs" Class="QuanoVia.Service1" %>
