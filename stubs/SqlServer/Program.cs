@@ -41,7 +41,7 @@ void Serve(TcpClient client)
 			{
 				0x12 => [0, 0, 11, 0, 6, 1, 0, 17, 0, 1, 0xFF, 15, 0, 0x07, 0xD0, 0, 0, 2], // VERSION, ENCRYPT_NOT_SUP
 				0x10 => LoginAck(),
-				0x01 => Execute(Encoding.Unicode.GetString(data, BitConverter.ToInt32(data), data.Length - BitConverter.ToInt32(data)), [], false),
+				0x01 => Execute(Encoding.Unicode.GetString(data[BitConverter.ToInt32(data)..]), [], false), // after ALL_HEADERS
 				0x03 => Rpc(data),
 				0x06 => Reply(w => Done(w, 0xFD, 0x20, 0)),
 				_ => throw new NotSupportedException($"TDS packet type {type}"),
