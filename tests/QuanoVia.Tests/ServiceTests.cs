@@ -74,12 +74,11 @@ public class OrderTests
 		return rows;
 	}
 
-	void StoreOrders(int count)
+	void Store(string orderNo)
 	{
-		Sql("BEGIN");
-		for (var i = Sql("SELECT * FROM DTOrders").Count; i < count; i++)
-			Sql($"INSERT INTO DTOrders VALUES ('0140439005', 'X{i}', '2026-12-01', 'A', 'B', NULL, 'C', 'D', 'E', 'F', 'Visa', '1')");
-		Sql("COMMIT");
+		using var command = new SqliteCommand("INSERT INTO DTOrders VALUES ('0140439005', @OrderNo, '2026-12-01', 'A', 'B', NULL, 'C', 'D', 'E', 'F', 'Visa', '1')", db);
+		command.Parameters.AddWithValue("@OrderNo", orderNo);
+		command.ExecuteNonQuery();
 	}
 
 	static Dictionary<string, string> Order(string isbn, string date) => new()
@@ -93,7 +92,10 @@ public class OrderTests
 	{
 		foreach (var (stored, next) in new[] { (0, "O0001"), (9, "O0010"), (99, "O0100"), (999, "O1000") })
 		{
-			StoreOrders(stored);
+			Sql("BEGIN");
+			for (var i = Sql("SELECT * FROM DTOrders").Count; i < stored; i++)
+				Store("X" + i);
+			Sql("COMMIT");
 			Assert.Equal(next, Service.Call("GenerateOrder").Value);
 		}
 	}
@@ -115,7 +117,7 @@ public class OrderTests
 		Assert.StartsWith("Record Not Inserted due to the following reason: ", Service.Call("AcceptDetails", Order("0140439005", "no date")).Value);
 		Assert.Empty(Sql("SELECT * FROM DTOrders"));
 		// One order stored under O0002: the next number is O0002 again, and the database refuses it.
-		Sql("INSERT INTO DTOrders VALUES ('0140439005', 'O0002', '2026-12-01', 'A', 'B', NULL, 'C', 'D', 'E', 'F', 'Visa', '1')");
+		Store("O0002");
 		Assert.Contains("UNIQUE constraint failed", Service.Call("AcceptDetails", Order("0140439005", "2026-12-15")).Value);
 		Assert.Single(Sql("SELECT * FROM DTOrders"));
 	}
