@@ -11,6 +11,7 @@ using Microsoft.Data.Sqlite;
 Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 var varchar = Encoding.GetEncoding(1252);
 byte[] collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 }; // SQL_Latin1_General_CP1_CI_AS
+var epoch = new DateTime(1900, 1, 1); // day 0 of TDS datetime
 var isNew = !File.Exists(args[0]);
 var db = new SqliteConnection("Data Source=" + args[0]);
 db.Open();
@@ -147,7 +148,7 @@ byte[] Rpc(byte[] data)
 				length = data[p + 1];
 				p += 2;
 				if (length == 8)
-					value = new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(data, p)).AddTicks(BitConverter.ToUInt32(data, p + 4) * 100000L / 3);
+					value = epoch.AddDays(BitConverter.ToInt32(data, p)).AddTicks(BitConverter.ToUInt32(data, p + 4) * 100000L / 3);
 				p += length;
 				break;
 			default:
@@ -233,7 +234,7 @@ void Rows(BinaryWriter w, SqliteDataReader reader, bool rpc)
 				if (kinds[i] == 'd')
 				{
 					var time = Convert.ToDateTime(row[i], System.Globalization.CultureInfo.InvariantCulture);
-					w.Write((time.Date - new DateTime(1900, 1, 1)).Days);
+					w.Write((time.Date - epoch).Days);
 					w.Write((uint)(time.TimeOfDay.Ticks * 3 / 100000));
 				}
 				else if (kinds[i] == 'i')
