@@ -19,5 +19,6 @@ CREATE TABLE DTOrders (
 	Status varchar(20) NOT NULL,
 	CardType char(10),
 	CardNumber varchar(20),
-	PRIMARY KEY (ISBNNo, OrderNo)
+	PRIMARY KEY (ISBNNo, OrderNo),
+	UNIQUE (OrderNo)
 );

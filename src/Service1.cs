@@ -177,7 +177,7 @@ namespace QuanoVia
 				
 				sqlDataAdapter1.InsertCommand = MySqlCommand;
 				sqlDataAdapter1.InsertCommand.Parameters.Add("@IN", SqlDbType.Char,10).Value = ISBN;
-				sqlDataAdapter1.InsertCommand.Parameters.Add("@ON", SqlDbType.Char, 5).Value = orderno.Trim();	
+				sqlDataAdapter1.InsertCommand.Parameters.Add("@ON", SqlDbType.VarChar, 10).Value = orderno.Trim();	
 				sqlDataAdapter1.InsertCommand.Parameters.Add("@DO", SqlDbType.DateTime,8).Value = Convert.ToDateTime(DateOrder).Date;
 				sqlDataAdapter1.InsertCommand.Parameters.Add("@CN", SqlDbType.VarChar,50).Value = CustName;
 				sqlDataAdapter1.InsertCommand.Parameters.Add("@CA1", SqlDbType.VarChar, 50).Value = CustAddr1;
@@ -187,19 +187,22 @@ namespace QuanoVia
 				sqlDataAdapter1.InsertCommand.Parameters.Add("@OB", SqlDbType.VarChar, 50).Value = OrdBy;
 				sqlDataAdapter1.InsertCommand.Parameters.Add("@ST", SqlDbType.VarChar, 20).Value = OrdStat;
 				sqlDataAdapter1.InsertCommand.Parameters.Add("@CT",SqlDbType.Char,10).Value = CardType;
-				sqlDataAdapter1.InsertCommand.Parameters.Add("@CCN",SqlDbType.VarChar,20).Value = CardNum;
+				sqlDataAdapter1.InsertCommand.Parameters.Add("@CCN",SqlDbType.VarChar,20).Value = CardNum?.Substring(Math.Max(0, CardNum.Length - 4)).PadLeft(CardNum.Length, '*');
 				
 			if(sqlConnection1.State == System.Data.ConnectionState.Closed)
 					sqlConnection1.Open();
 				
 				sqlDataAdapter1.InsertCommand.ExecuteNonQuery();
-				sqlConnection1.Close();
 				
 						
 			}
 			catch (Exception ex)
 			{
 				strError = ex.Message;
+			}
+			finally
+			{
+				sqlConnection1.Close();
 			}
 			
 			string Message;
@@ -287,7 +290,7 @@ namespace QuanoVia
 		[WebMethod(Description="This method returns the order number of a customer")]
 		public string GenerateOrder()
 		{
-			string strSql = "Select Count(*) From DTOrders";
+			string strSql = "Select Coalesce(Max(Cast(Substring(OrderNo, 2, 9) As int)), 0) From DTOrders";
 			string strOrder;
 			int intOrder;
 			

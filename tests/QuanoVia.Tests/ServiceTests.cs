@@ -74,11 +74,17 @@ public class OrderTests
 		return rows;
 	}
 
-	void Store(string orderNo)
+	// Stores orders numbered on from those stored (O0001 first) up to the given number.
+	void Store(int last)
 	{
-		using var command = new SqliteCommand("INSERT INTO DTOrders VALUES ('0140439005', @OrderNo, '2026-12-01', 'A', 'B', NULL, 'C', 'D', 'E', 'F', 'Visa', '1')", db);
-		command.Parameters.AddWithValue("@OrderNo", orderNo);
-		command.ExecuteNonQuery();
+		Sql("BEGIN");
+		for (var i = Sql("SELECT * FROM DTOrders").Count + 1; i <= last; i++)
+		{
+			using var command = new SqliteCommand("INSERT INTO DTOrders VALUES ('0140439005', @OrderNo, '2026-12-01', 'A', 'B', NULL, 'C', 'D', 'E', 'F', 'Visa', '1')", db);
+			command.Parameters.AddWithValue("@OrderNo", $"O{i:D4}");
+			command.ExecuteNonQuery();
+		}
+		Sql("COMMIT");
 	}
 
 	static Dictionary<string, string> Order(string isbn, string date) => new()
@@ -88,16 +94,15 @@ public class OrderTests
 	};
 
 	[Fact]
-	public void GenerateOrder_numbers_the_order_after_those_stored_in_four_digits()
+	public void GenerateOrder_numbers_the_order_after_the_highest_stored_in_four_digits()
 	{
 		foreach (var (stored, next) in new[] { (0, "O0001"), (9, "O0010"), (99, "O0100"), (999, "O1000") })
 		{
-			Sql("BEGIN");
-			for (var i = Sql("SELECT * FROM DTOrders").Count; i < stored; i++)
-				Store("X" + i);
-			Sql("COMMIT");
+			Store(stored);
 			Assert.Equal(next, Service.Call("GenerateOrder").Value);
 		}
+		Sql("DELETE FROM DTOrders WHERE OrderNo = 'O0001'");
+		Assert.Equal("O1000", Service.Call("GenerateOrder").Value);
 	}
 
 	[Fact]
@@ -106,9 +111,12 @@ public class OrderTests
 		Assert.Equal("Record Inserted!!", Service.Call("AcceptDetails", Order("0140439005", "2026-12-15")).Value);
 		Assert.Equal("Record Inserted!!", Service.Call("AcceptDetails", Order("0198526636", "2026-12-16")).Value);
 		var rows = Sql("SELECT * FROM DTOrders ORDER BY OrderNo");
-		Assert.Equal(["0140439005", "O0001", "2026-12-15 00:00:00", "Ann Reader", "1 Main St", "Flat 2", "Springfield", "IL", "Ann", "Pending", "Visa", "4111111111111111"], rows[0]);
+		Assert.Equal(["0140439005", "O0001", "2026-12-15 00:00:00", "Ann Reader", "1 Main St", "Flat 2", "Springfield", "IL", "Ann", "Pending", "Visa", "************1111"], rows[0]);
 		Assert.Equal(["0198526636", "O0002", "2026-12-16 00:00:00"], rows[1][..3]);
 		Assert.Equal("O0003", Service.Call("GenerateOrder").Value);
+		Store(9999);
+		Assert.Equal("Record Inserted!!", Service.Call("AcceptDetails", Order("0140439005", "2026-12-17")).Value);
+		Assert.Equal("2026-12-17 00:00:00", Sql("SELECT DateofOrder FROM DTOrders WHERE OrderNo = 'O10000'").Single()[0]);
 	}
 
 	[Fact]
@@ -116,9 +124,13 @@ public class OrderTests
 	{
 		Assert.StartsWith("Record Not Inserted due to the following reason: ", Service.Call("AcceptDetails", Order("0140439005", "no date")).Value);
 		Assert.Empty(Sql("SELECT * FROM DTOrders"));
-		// One order stored under O0002: the next number is O0002 again, and the database refuses it.
-		Store("O0002");
-		Assert.Contains("UNIQUE constraint failed", Service.Call("AcceptDetails", Order("0140439005", "2026-12-15")).Value);
-		Assert.Single(Sql("SELECT * FROM DTOrders"));
+		// Orders sent at once: each number is stored once, and only the orders answered as inserted.
+		string[] isbns = ["0140439005", "0141439513", "0198526636"];
+		var answers = Enumerable.Range(0, 6).AsParallel().WithDegreeOfParallelism(6)
+			.Select(i => Service.Call("AcceptDetails", Order(isbns[i % 3], "2026-12-15")).Value).ToArray();
+		var numbers = Sql("SELECT OrderNo FROM DTOrders").Select(row => row[0]).ToArray();
+		Assert.Equal(numbers.Length, numbers.Distinct().Count());
+		Assert.Equal(answers.Count(answer => answer == "Record Inserted!!"), numbers.Length);
+		Assert.All(answers.Where(answer => answer != "Record Inserted!!"), answer => Assert.Contains("UNIQUE constraint failed", answer));
 	}
 }
